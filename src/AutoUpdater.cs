@@ -11,7 +11,7 @@ using System.Windows.Forms;
 namespace VietHoaAIWhereWindsMeet {
     internal class AutoUpdater {
         readonly Form1 mainClass;
-        readonly string updateURL = "https://launcher-updates.example/viethoa";
+        readonly string updateURL = Properties.Settings.Default.UpdateURL;
         readonly System.Text.RegularExpressions.Regex updateRegex = new System.Text.RegularExpressions.Regex(@"<span version-window[^>]+>(?<version>[\d\.]+)</span>");
         readonly System.Text.RegularExpressions.Regex downloadRegex = new System.Text.RegularExpressions.Regex(@"<a download-window[^>]+href=""(?<url>[^""]+)""");
         System.Action<string> logger;

@@ -55,7 +55,7 @@ namespace VietHoaAIWhereWindsMeet
 
         private string ZhUIText()
         {
-            var url = "https://translation-data.example/data/zhuitext";
+            var url = Properties.Settings.Default.DataURL + "/zhuitext";
             
 
             string key = "REPLACE_WITH_32_BYTE_AES_KEY____";
