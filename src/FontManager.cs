@@ -118,9 +118,9 @@ namespace VietHoaAIWhereWindsMeet {
 
         public string ApplyFontPatch(string gamePath, string font1Name, string font2Name, string font3Name, Action<string> logCallback) {
             try {
-                string font1 = font1Name != "Mặc Định" ? font1Name : GetDefaultFont1();
-                string font2 = font2Name != "Mặc Định" ? font2Name : GetDefaultFont2();
-                string font3 = font3Name != "Mặc Định" ? font3Name : GetDefaultFont3();
+                string font1 = font1Name;
+                string font2 = font2Name;
+                string font3 = font3Name;
                 string[] fonts = new string[] { font1, font2, font3 };
                 string fontsTableLuaScript = "";
                 int fontCounter = 0;
@@ -131,7 +131,7 @@ namespace VietHoaAIWhereWindsMeet {
                             if (!GetResourceFontList().Contains(f)) {
                                 if (logCallback != null)
                                     logCallback($"Font '{f}' không tồn tại trong thư mục font người dùng, bỏ qua.");
-                                return "";
+                                continue;
                             }
                         }
 
@@ -177,7 +177,7 @@ namespace VietHoaAIWhereWindsMeet {
         }
 
         string GetLuaScriptForFont(string name, string path) {
-            string path_ = Path.GetFileName(path);
+            string path_ = Path.GetFileName(path).Replace("'", "\\'");
             return $"local WWMVH=0;\nMUI.OverrideFontCache('{name}','{path_}',0)\nlocal WWMVHEND=0;\n";
         }
 

@@ -71,6 +71,7 @@ namespace VietHoaAIWhereWindsMeet
 
                     }
                 }
+                throw;
 
 
             }

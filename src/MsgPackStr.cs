@@ -104,7 +104,7 @@ namespace VietHoaAIWhereWindsMeet
             return Encoding.UTF8.GetString(strBytes);
         }
 
-        // Decodes MsgPack bytes into a generic object (string, int, bool, List<object>, Dictionary<string, object>)
+        // Decodes MsgPack bytes into a generic object (string, int, long, ulong, float, double, byte[], bool, List<object>, Dictionary<string, object>)
         public static object DecodeToObject(byte[] data)
         {
             if (data == null || data.Length == 0) return null;
@@ -149,11 +149,60 @@ namespace VietHoaAIWhereWindsMeet
                 return str;
             }
 
+            if (b >= 0xE0) return (int)(sbyte)b; // negative fixint
+
             switch (b)
             {
                 case 0xC0: return null;
                 case 0xC2: return false;
                 case 0xC3: return true;
+                case 0xC4: // bin 8
+                case 0xC5: // bin 16
+                case 0xC6: // bin 32
+                    {
+                        int size = 1 << (b - 0xC4);
+                        if (pos + size > data.Length) return null;
+                        int len = (int)ReadUInt(data, ref pos, size);
+                        if (pos + len > data.Length) return null;
+                        byte[] bin = new byte[len];
+                        Array.Copy(data, pos, bin, 0, len);
+                        pos += len;
+                        return bin;
+                    }
+                case 0xCA: // float 32
+                    {
+                        if (pos + 4 > data.Length) return null;
+                        return BitConverter.ToSingle(BitConverter.GetBytes((uint)ReadUInt(data, ref pos, 4)), 0);
+                    }
+                case 0xCB: // float 64
+                    {
+                        if (pos + 8 > data.Length) return null;
+                        return BitConverter.Int64BitsToDouble((long)ReadUInt(data, ref pos, 8));
+                    }
+                case 0xCC: // uint 8
+                case 0xCD: // uint 16
+                case 0xCE: // uint 32
+                case 0xCF: // uint 64
+                    {
+                        int size = 1 << (b - 0xCC);
+                        if (pos + size > data.Length) return null;
+                        ulong value = ReadUInt(data, ref pos, size);
+                        if (value <= int.MaxValue) return (int)value;
+                        if (value <= long.MaxValue) return (long)value;
+                        return value;
+                    }
+                case 0xD0: // int 8
+                case 0xD1: // int 16
+                case 0xD2: // int 32
+                case 0xD3: // int 64
+                    {
+                        int size = 1 << (b - 0xD0);
+                        if (pos + size > data.Length) return null;
+                        int shift = 64 - 8 * size;
+                        long value = (long)(ReadUInt(data, ref pos, size) << shift) >> shift;
+                        if (value >= int.MinValue && value <= int.MaxValue) return (int)value;
+                        return value;
+                    }
                 case 0xD9: // str 8
                     {
                         if (pos + 1 > data.Length) return "";
@@ -231,6 +280,14 @@ namespace VietHoaAIWhereWindsMeet
                     }
             }
             return null;
+        }
+
+        // Reads a big-endian unsigned integer of size bytes
+        private static ulong ReadUInt(byte[] data, ref int pos, int size)
+        {
+            ulong value = 0;
+            for (int i = 0; i < size; i++) value = (value << 8) | data[pos++];
+            return value;
         }
     }
 }

@@ -154,11 +154,14 @@ namespace VietHoaAIWhereWindsMeet.Tests {
             Assert.Equal("genshin", FontManager.GetDefaultFont1());
             Assert.Equal("markazi", FontManager.GetDefaultFont3());
 
-            // an unknown font is reported and the patch skipped, the kept choice unchanged
+            // an unknown font is reported and skipped, the other fonts still applied
             var messages = new List<string>();
-            Assert.Equal("", fonts.ApplyFontPatch(game, "praise", "NoSuchFont", Default, messages.Add));
+            script = fonts.ApplyFontPatch(game, Default, "NoSuchFont", "praise", messages.Add);
             Assert.Contains("Font 'NoSuchFont' không tồn tại trong thư mục font người dùng, bỏ qua.", messages);
-            Assert.Equal("genshin", FontManager.GetDefaultFont1());
+            Assert.Contains("MUI.OverrideFontCache('MrsEavSmaCap.ttf','praise.ttf',0)", script);
+            // the default entry goes back to the game's font, even after a saved choice
+            Assert.DoesNotContain("AlegreyaSans-Regular.ttf", script);
+            Assert.Equal(Default, FontManager.GetDefaultFont1());
         }
 
         [Fact]

@@ -27,6 +27,11 @@ namespace VietHoaAIWhereWindsMeet.Tests {
             Assert.Equal(new List<object> { true, false, null }, map["b"]);
             var map16 = (Dictionary<string, object>)MsgPackStr.DecodeToObject(new byte[] { 0xDE, 0, 1, 0xA1, (byte)'k', 0xDC, 0, 2, 0x7F, 0xA0 });
             Assert.Equal(new List<object> { 127, "" }, map16["k"]);
+            // uint 8, negative fixint, int 16, float 64 and bin 8 are read past, so the string after them stays in place
+            var numbers = (List<object>)MsgPackStr.DecodeToObject(new byte[] { 0x96, 0xCC, 200, 0xFF, 0xD1, 0xFE, 0xD4,
+                0xCB, 0x3F, 0xF8, 0, 0, 0, 0, 0, 0, 0xC4, 2, 1, 2, 0xA1, (byte)'x' });
+            Assert.Equal(new object[] { 200, -1, -300, 1.5, "x" }, new[] { numbers[0], numbers[1], numbers[2], numbers[3], numbers[5] });
+            Assert.Equal(new byte[] { 1, 2 }, numbers[4]);
         }
 
         [Fact]
@@ -65,6 +70,9 @@ namespace VietHoaAIWhereWindsMeet.Tests {
             Assert.Equal("mới", File.ReadAllText(dest));
             Assert.True(Locker.IsLocked(dest));
             Locker.UnlockAndCopy(source, dest);
+            Assert.False(Locker.IsLocked(dest));
+            // a failed copy is reported, and the destination is not locked
+            Assert.Throws<FileNotFoundException>(() => Locker.UnlockAndCopy(Path.Combine(dir, "missing"), dest, true));
             Assert.False(Locker.IsLocked(dest));
         }
     }
