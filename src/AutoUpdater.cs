@@ -12,24 +12,24 @@ namespace VietHoaAIWhereWindsMeet {
     internal class AutoUpdater {
         readonly Form1 mainClass;
         readonly string updateURL = Properties.Settings.Default.UpdateURL;
-        readonly System.Text.RegularExpressions.Regex updateRegex = new System.Text.RegularExpressions.Regex(@"<span version-window[^>]+>(?<version>[\d\.]+)</span>");
-        readonly System.Text.RegularExpressions.Regex downloadRegex = new System.Text.RegularExpressions.Regex(@"<a download-window[^>]+href=""(?<url>[^""]+)""");
-        System.Action<string> logger;
+        readonly Regex updateRegex = new Regex(@"<span version-window[^>]+>(?<version>[\d\.]+)</span>");
+        readonly Regex downloadRegex = new Regex(@"<a download-window[^>]+href=""(?<url>[^""]+)""");
+        Action<string> logger;
 
-        public AutoUpdater(Form1 mainClass, System.Action<string> logCallback) {
+        public AutoUpdater(Form1 mainClass, Action<string> logCallback) {
             this.mainClass = mainClass;
             this.logger = logCallback;
         }
 
         public void CheckForUpdate() {
-            System.Version currentVersion = this.mainClass.GetAppVersion();
-            System.Console.WriteLine($"Current version: {currentVersion}");
+            Version currentVersion = this.mainClass.GetAppVersion();
+            Console.WriteLine($"Current version: {currentVersion}");
 
-            System.Threading.Thread thread = new System.Threading.Thread(() => {
+            Thread thread = new Thread(() => {
                 try {
                     logger?.Invoke("Đang kiểm tra cập nhật...");
                     string response;
-                    using (var client = new System.Net.WebClient()) {
+                    using (var client = new WebClient()) {
                         response = client.DownloadString(updateURL);
                     }
 
@@ -41,7 +41,7 @@ namespace VietHoaAIWhereWindsMeet {
                             var linkMatch = downloadRegex.Match(response);
                             if (linkMatch.Success) {
                                 string downloadURL = linkMatch.Groups["url"].Value;
-                                this.mainClass.Invoke(new System.Action(() => {
+                                this.mainClass.Invoke(new Action(() => {
                                     PromptAndApplyUpdate(latestVersion, downloadURL);
                                 }));
                             }
@@ -59,9 +59,9 @@ namespace VietHoaAIWhereWindsMeet {
             thread.Start();
         }
 
-        private bool IsNewerVersion(System.Version current, string latest) {
+        private bool IsNewerVersion(Version current, string latest) {
             try {
-                var latestVer = new System.Version(latest);
+                var latestVer = new Version(latest);
                 return latestVer > current;
             } catch {
                 return false;
@@ -69,42 +69,42 @@ namespace VietHoaAIWhereWindsMeet {
         }
 
         private void PromptAndApplyUpdate(string latestVersion, string downloadURL) {
-            var result = System.Windows.Forms.MessageBox.Show($"Đã có phiên bản launcher Việt Hóa mới v{latestVersion}!\n\nBạn có muốn cập nhật ngay không?", "Cập nhật", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Asterisk);
-            if (result != System.Windows.Forms.DialogResult.Yes) {
+            var result = MessageBox.Show($"Đã có phiên bản launcher Việt Hóa mới v{latestVersion}!\n\nBạn có muốn cập nhật ngay không?", "Cập nhật", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
+            if (result != DialogResult.Yes) {
                 return;
             }
 
-            System.Threading.Thread updateThread = new System.Threading.Thread(() => {
+            Thread updateThread = new Thread(() => {
                 try {
-                    this.mainClass.Invoke(new System.Action(() => this.mainClass.Enabled = false));
+                    this.mainClass.Invoke(new Action(() => this.mainClass.Enabled = false));
 
-                    string tempFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "VietHoaWWM_Update");
-                    if (System.IO.Directory.Exists(tempFolder)) {
-                        System.IO.Directory.Delete(tempFolder, true);
+                    string tempFolder = Path.Combine(Path.GetTempPath(), "VietHoaWWM_Update");
+                    if (Directory.Exists(tempFolder)) {
+                        Directory.Delete(tempFolder, true);
                     }
-                    System.IO.Directory.CreateDirectory(tempFolder);
+                    Directory.CreateDirectory(tempFolder);
 
-                    string zipPath = System.IO.Path.Combine(tempFolder, "update.zip");
-                    string extractFolder = System.IO.Path.Combine(tempFolder, "extracted");
+                    string zipPath = Path.Combine(tempFolder, "update.zip");
+                    string extractFolder = Path.Combine(tempFolder, "extracted");
 
-                    using (var client = new System.Net.WebClient()) {
+                    using (var client = new WebClient()) {
                         client.DownloadFile(downloadURL, zipPath);
                     }
 
-                    System.IO.Compression.ZipFile.ExtractToDirectory(zipPath, extractFolder);
+                    ZipFile.ExtractToDirectory(zipPath, extractFolder);
 
-                    string[] subDirs = System.IO.Directory.GetDirectories(extractFolder);
-                    string[] files = System.IO.Directory.GetFiles(extractFolder);
+                    string[] subDirs = Directory.GetDirectories(extractFolder);
+                    string[] files = Directory.GetFiles(extractFolder);
                     string sourceDir = extractFolder;
                     if (subDirs.Length == 1 && files.Length == 0) {
                         sourceDir = subDirs[0];
                     }
 
-                    string appInstallDir = System.AppDomain.CurrentDomain.BaseDirectory;
-                    string exePath = System.Windows.Forms.Application.ExecutablePath;
-                    int currentPid = System.Diagnostics.Process.GetCurrentProcess().Id;
+                    string appInstallDir = AppDomain.CurrentDomain.BaseDirectory;
+                    string exePath = Application.ExecutablePath;
+                    int currentPid = Process.GetCurrentProcess().Id;
 
-                    string batchPath = System.IO.Path.Combine(tempFolder, "update.bat");
+                    string batchPath = Path.Combine(tempFolder, "update.bat");
                     string batchScript = "@echo off\r\n" +
                                          "chcp 65001 >nul\r\n" +
                                          "echo Đang chờ ứng dụng đóng...\r\n" +
@@ -117,21 +117,21 @@ namespace VietHoaAIWhereWindsMeet {
                                          $"rd /s /q \"{tempFolder}\"\r\n" +
                                          "exit\r\n";
 
-                    System.IO.File.WriteAllText(batchPath, batchScript, System.Text.Encoding.UTF8);
+                    File.WriteAllText(batchPath, batchScript, Encoding.UTF8);
 
-                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo {
+                    Process.Start(new ProcessStartInfo {
                         FileName = "cmd.exe",
                         Arguments = $"/c \"{batchPath}\"",
                         CreateNoWindow = true,
-                        WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden,
+                        WindowStyle = ProcessWindowStyle.Hidden,
                         UseShellExecute = false
                     });
 
-                    this.mainClass.Invoke(new System.Action(() => System.Windows.Forms.Application.Exit()));
+                    this.mainClass.Invoke(new Action(() => Application.Exit()));
                 } catch (Exception ex) {
-                    this.mainClass.Invoke(new System.Action(() => {
+                    this.mainClass.Invoke(new Action(() => {
                         this.mainClass.Enabled = true;
-                        System.Windows.Forms.MessageBox.Show($"Cập nhật thất bại: {ex.Message}", "Lỗi cập nhật", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+                        MessageBox.Show($"Cập nhật thất bại: {ex.Message}", "Lỗi cập nhật", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }));
                 }
             });

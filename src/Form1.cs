@@ -16,7 +16,7 @@ namespace VietHoaAIWhereWindsMeet {
             this.Text = "Launcher Việt Hóa v" + GetAppVersion();
         }
 
-        public System.Version GetAppVersion() {
+        public Version GetAppVersion() {
             return Assembly.GetExecutingAssembly().GetName().Version;
         }
 
