@@ -10,19 +10,19 @@ using System.Windows.Forms;
 
 namespace VietHoaAIWhereWindsMeet {
     internal class AutoUpdater {
-        readonly Form1 mainClass;
+        readonly Form1 mainForm;
         readonly string updateURL = Properties.Settings.Default.UpdateURL;
         readonly Regex updateRegex = new Regex(@"<span version-window[^>]+>(?<version>[\d\.]+)</span>");
         readonly Regex downloadRegex = new Regex(@"<a download-window[^>]+href=""(?<url>[^""]+)""");
         Action<string> logger;
 
-        public AutoUpdater(Form1 mainClass, Action<string> logCallback) {
-            this.mainClass = mainClass;
+        public AutoUpdater(Form1 mainForm, Action<string> logCallback) {
+            this.mainForm = mainForm;
             this.logger = logCallback;
         }
 
         public void CheckForUpdate() {
-            Version currentVersion = this.mainClass.GetAppVersion();
+            Version currentVersion = this.mainForm.GetAppVersion();
             Console.WriteLine($"Current version: {currentVersion}");
 
             Thread thread = new Thread(() => {
@@ -41,7 +41,7 @@ namespace VietHoaAIWhereWindsMeet {
                             var linkMatch = downloadRegex.Match(response);
                             if (linkMatch.Success) {
                                 string downloadURL = linkMatch.Groups["url"].Value;
-                                this.mainClass.Invoke(new Action(() => {
+                                this.mainForm.Invoke(new Action(() => {
                                     PromptAndApplyUpdate(latestVersion, downloadURL);
                                 }));
                             }
@@ -76,7 +76,7 @@ namespace VietHoaAIWhereWindsMeet {
 
             Thread updateThread = new Thread(() => {
                 try {
-                    this.mainClass.Invoke(new Action(() => this.mainClass.Enabled = false));
+                    this.mainForm.Invoke(new Action(() => this.mainForm.Enabled = false));
 
                     string tempFolder = Path.Combine(Path.GetTempPath(), "VietHoaWWM_Update");
                     if (Directory.Exists(tempFolder)) {
@@ -127,10 +127,10 @@ namespace VietHoaAIWhereWindsMeet {
                         UseShellExecute = false
                     });
 
-                    this.mainClass.Invoke(new Action(() => Application.Exit()));
+                    this.mainForm.Invoke(new Action(() => Application.Exit()));
                 } catch (Exception ex) {
-                    this.mainClass.Invoke(new Action(() => {
-                        this.mainClass.Enabled = true;
+                    this.mainForm.Invoke(new Action(() => {
+                        this.mainForm.Enabled = true;
                         MessageBox.Show($"Cập nhật thất bại: {ex.Message}", "Lỗi cập nhật", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }));
                 }
