@@ -69,14 +69,14 @@ namespace VietHoaAIWhereWindsMeet
                     var data = client.DownloadData(url);
                     if (data is null || data.Length == 0) return "";
                     byte[] rawEncrypted = Convert.FromBase64String(Encoding.UTF8.GetString(data));
-                    var o = DecryptAes256(rawEncrypted, Encoding.UTF8.GetBytes(key), Encoding.UTF8.GetBytes(iv));
+                    var decrypted = DecryptAes256(rawEncrypted, Encoding.UTF8.GetBytes(key), Encoding.UTF8.GetBytes(iv));
                     Console.WriteLine("Decrypted Content Base lenght: " + data.Length);
-                    if (o.Contains(check)) return o;
+                    if (decrypted.Contains(check)) return decrypted;
                 }
             }
-            catch (Exception ezx)
+            catch (Exception ex)
             {
-                Console.WriteLine(ezx);
+                Console.WriteLine(ex);
             }
             return "";
         }
