@@ -118,10 +118,7 @@ namespace VietHoaAIWhereWindsMeet {
 
         public string ApplyFontPatch(string gamePath, string font1Name, string font2Name, string font3Name, Action<string> logCallback) {
             try {
-                string font1 = font1Name;
-                string font2 = font2Name;
-                string font3 = font3Name;
-                string[] fonts = new string[] { font1, font2, font3 };
+                string[] fonts = new string[] { font1Name, font2Name, font3Name };
                 string fontsTableLuaScript = "";
                 int fontCounter = 0;
                 foreach (var f in fonts) {
@@ -164,8 +161,8 @@ namespace VietHoaAIWhereWindsMeet {
                     }
                 }
                 if (logCallback != null)
-                    logCallback($"Đã áp dụng font thành công.");
-                SaveUserSelectedFonts(font1, font2, font3);
+                    logCallback("Đã áp dụng font thành công.");
+                SaveUserSelectedFonts(font1Name, font2Name, font3Name);
                 // for debug
                 Console.WriteLine("Font patch applied:\n" + fontsTableLuaScript);
                 return fontsTableLuaScript;
@@ -177,8 +174,8 @@ namespace VietHoaAIWhereWindsMeet {
         }
 
         string GetLuaScriptForFont(string name, string path) {
-            string path_ = Path.GetFileName(path).Replace("'", "\\'");
-            return $"local WWMVH=0;\nMUI.OverrideFontCache('{name}','{path_}',0)\nlocal WWMVHEND=0;\n";
+            string fileName = Path.GetFileName(path).Replace("'", "\\'");
+            return $"local WWMVH=0;\nMUI.OverrideFontCache('{name}','{fileName}',0)\nlocal WWMVHEND=0;\n";
         }
 
         public void UseEnglishFontBase() {
